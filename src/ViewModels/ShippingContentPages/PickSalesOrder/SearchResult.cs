@@ -1,0 +1,25 @@
+using System.Net.Http.Headers;
+using WelteNor.Controls;
+using WelteNor.Models.Data.API;
+using WelteNor.Models.Data.API.Navision.Tables.SelvaRen;
+using WelteNor.SplashScreen;
+using WelteNor.ViewModels.ExceptionHandle;
+using WelteNor.Views.OptionContentPages.Profile;
+using WelteNor.Views.PopUps;
+using WelteNor.Views.ShippingContentPages.PickSalesOrder;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+
+namespace WelteNor.ViewModels.ShippingContentPages.PickSalesOrder
+{
+	/// <summary>
+	/// Separate from the kitting enum of the same name; the two are distinct types and do not
+	/// convert.
+	/// </summary>
+	public enum SearchResult
+	{
+		Error,
+		CorrectItem,
+		IncorrectItem
+	}
+}
