@@ -1,4 +1,3 @@
-using Lottie.Forms;
 using Newtonsoft.Json;
 using RestSharp;
 using System;
@@ -7,11 +6,10 @@ using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using WelteNor.CustomControls;
-using WelteNor.Extensions;
 using WelteNor.Interfaces;
 using WelteNor.Models.Authenticate;
 using WelteNor.Models.Data.API;
-using WelteNor.Models.Data.API.AlmeviaARS.Endpoints.WelteNorVersionCode;
+using GetVersionCode = WelteNor.Models.Data.API.AlmeviaARS.Endpoints.WelteNorVersionCode.GetVersionCode;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -12,7 +12,9 @@ namespace WelteNor.Models.Data.API
 
         public string URL { get; set; }
 
-        public Method Method { get; }
+        public Method Method { get; set; }
+
+        public Endpoint() { }
 
         /// <summary>
         /// Name is never assigned here, so it stays null for every endpoint built through this

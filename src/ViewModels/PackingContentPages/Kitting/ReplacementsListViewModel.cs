@@ -7,7 +7,6 @@ using WelteNor.Models.Data.API.Navision.SelvaRen.RalrenorDailyProductionSchedule
 using Newtonsoft.Json;
 using WelteNor.Models.Data.API.AlmeviaARS.Tables;
 using System.Linq;
-using WelteNor.Models.Data.API.AlmeviaARS.Endpoints.PackagingDamagedLog.GetNotPrinted;
 
 namespace WelteNor.ViewModels.PackingContentPages.Kitting
 {

@@ -1,7 +1,5 @@
-using WelteNor.Controls;
 using WelteNor.Models.Data.API;
 using WelteNor.Models.Data.API.Navision.Tables.SelvaRen;
-using WelteNor.ViewModels.ExceptionHandle;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

@@ -10,7 +10,7 @@ using RestSharp;
 using WelteNor.Models;
 using WelteNor.Models.Data.API.Navision.Tables.SelvaRen;
 using WelteNor.Models.Data.API.Navision.SelvaRen.Items.PrintPalletTag;
-using WelteNor.Models.Data.API.AlmeviaARS.Endpoints.PalletTagsPrinters;
+using GetPalletTagsPrinters = WelteNor.Models.Data.API.AlmeviaARS.Endpoints.PalletTagsPrinters.GetPalletTagsPrinters;
 using WelteNor.Models.Data.API.AlmeviaARS.Tables;
 using Xamarin.Forms;
 using ByCrossReference = WelteNor.Models.Data.API.Navision.SelvaRen.Items.ByCrossReference;

@@ -10,7 +10,7 @@ using RestSharp;
 using WelteNor.Models;
 using WelteNor.Models.Data.API.Navision.Tables.SelvaRen;
 using WelteNor.Models.Data.API.Navision.SelvaRen.RalrenorDailyProductionSchedule.PrintTaskSheet;
-using WelteNor.Models.Data.API.AlmeviaARS.Endpoints.PalletTagsPrinters;
+using GetPalletTagsPrinters = WelteNor.Models.Data.API.AlmeviaARS.Endpoints.PalletTagsPrinters.GetPalletTagsPrinters;
 using WelteNor.Models.Data.API.AlmeviaARS.Tables;
 using Xamarin.Forms;
 using TasksWeCanReprint = WelteNor.Models.Data.API.Navision.SelvaRen.RalrenorDailyProductionSchedule.TasksWeCanReprint;

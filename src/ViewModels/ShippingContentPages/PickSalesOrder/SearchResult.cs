@@ -1,11 +1,6 @@
 using System.Net.Http.Headers;
-using WelteNor.Controls;
 using WelteNor.Models.Data.API;
 using WelteNor.Models.Data.API.Navision.Tables.SelvaRen;
-using WelteNor.SplashScreen;
-using WelteNor.ViewModels.ExceptionHandle;
-using WelteNor.Views.OptionContentPages.Profile;
-using WelteNor.Views.PopUps;
 using WelteNor.Views.ShippingContentPages.PickSalesOrder;
 using Xamarin.Essentials;
 using Xamarin.Forms;

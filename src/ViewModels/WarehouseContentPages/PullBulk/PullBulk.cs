@@ -1,8 +1,5 @@
-using WelteNor.Controls;
 using WelteNor.Models.Data.API;
 using WelteNor.Models.Data.API.Navision.Tables.SelvaRen;
-using WelteNor.Models.LocalStorage;
-using WelteNor.ViewModels.ExceptionHandle;
 using WelteNor.Views.WarehouseContentPages.PullBulk;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -11,7 +11,6 @@ using WelteNor.Models.Data.API.Navision.SelvaRen.RalrenorDailyProductionSchedule
 using WelteNor.Models.Data.API.AlmeviaARS.Endpoints.PackagingDamagedLog.Replace;
 using WelteNor.Models.Data.API.Navision.SelvaRen.RalrenorDailyProductionSchedule.CreateHeader;
 using WelteNor.Models.Data.API.Navision.SelvaRen.RalrenorDailyProductionSchedule.PrintTaskSheet;
-using WelteNor.Models.Exceptions;
 using WelteNor.ViewModels.PackingContentPages.MoveKit;
 using WelteNor.Models.Data.API.AlmeviaARS.Endpoints.PackagingTaskHeader.Move;
 using WelteNor.Models.Data.API.AlmeviaARS.Tables;

@@ -7,7 +7,6 @@ using System.Net;
 using System.Threading.Tasks;
 using WelteNor.Models;
 using WelteNor.Models.Data.API.Navision.SelvaRen.Locations.Bins.Contents;
-using WelteNor.Models.Data.API.Navision.SelvaRen.Transfers.ListByUserActive;
 using WelteNor.Models.Data.API.AlmeviaARS.Endpoints.Transfer.GetTransferListByUserActive;
 using WelteNor.Models.Data.API.AlmeviaARS.Tables;
 using Xamarin.Forms;

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using WelteNor.ViewModels.PackingContentPages.Kitting;
 using WelteNor.ViewModels.WarehouseContentPages.PullBulk;
 using WelteNor.Views.WarehouseContentPages.PullBulk;
+using KitCompleteException = WelteNor.ViewModels.PackingContentPages.Kitting.KitCompleteException;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace WelteNor.Views.PackingContentPages.Kitting

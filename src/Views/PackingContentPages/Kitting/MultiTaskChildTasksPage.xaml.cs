@@ -9,9 +9,9 @@ using System.Threading.Tasks;
 using WelteNor.Models;
 using WelteNor.CustomControls;
 using WelteNor.Converters;
-using WelteNor.Helpers;
 using WelteNor.ViewModels.WarehouseContentPages.PullBulk;
 using WelteNor.Views.WarehouseContentPages.PullBulk;
+using KitCompleteException = WelteNor.ViewModels.PackingContentPages.Kitting.KitCompleteException;
 
 namespace WelteNor.Views.PackingContentPages.Kitting
 {

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 
 using Xamarin.Forms;
 using WelteNor.Interfaces;
-using WelteNor.Models.NAV;
 using WelteNor.Models.Data;
 using WelteNor.ViewModels.WarehouseContentPages.PullBulk;
 using WelteNor.ViewModels.PackingContentPages.MoveKit;
@@ -55,7 +54,7 @@ namespace WelteNor.Views.WarehouseContentPages.PullBulk
                 this.Title = "Pull Component";
             else if (vm.CallingPage == CallingPage.MultiKit)
                 this.Title = "Pull Component";
-            else if (vm.CallingPage == CallingPage.PickingBin)
+            else if (vm.CallingPage == CallingPage.PullingBulk)
                 this.Title = "Pull Bulk";
             else if (vm.CallingPage == CallingPage.Replacements)
                 this.Title = "Pull Replacement";
@@ -109,7 +108,7 @@ namespace WelteNor.Views.WarehouseContentPages.PullBulk
 
             SearchResult sr = await vm.Search();
 
-            if (sr == SearchResult.FatalError)
+            if (sr == SearchResult.Error)
             {
                 await this.DisplayAlert("ERROR", "Error getting item by cross reference", "OK");
                 FocusTextBox();
@@ -122,7 +121,7 @@ namespace WelteNor.Views.WarehouseContentPages.PullBulk
                 // Here the worker may override a mismatch and kit anyway. Picking always allows
                 // it, and Kitting and MultiKit allow it only for LCFGRM items. In every other case
                 // the mismatch is only reported.
-                if (vm.CallingPage == CallingPage.PickingBin ||
+                if (vm.CallingPage == CallingPage.PullingBulk ||
                     (vm.CallingPage == CallingPage.Kitting && vm.Task.InvPostingGroup.Contains("LCFGRM")) ||
                     (vm.CallingPage == CallingPage.MultiKit && vm.Task.InvPostingGroup.Contains("LCFGRM")))
                 {
@@ -170,7 +169,7 @@ namespace WelteNor.Views.WarehouseContentPages.PullBulk
             {
                 // A correct item goes to kitting for Kitting, Picking and MultiKit and to
                 // replacement for Replacements. Any other CallingPage does nothing.
-                if (vm.CallingPage == CallingPage.Kitting || vm.CallingPage == CallingPage.PickingBin || vm.CallingPage == CallingPage.MultiKit)
+                if (vm.CallingPage == CallingPage.Kitting || vm.CallingPage == CallingPage.PullingBulk || vm.CallingPage == CallingPage.MultiKit)
                 {
                     await KitItem(bulkBarcode);
                 }
@@ -305,7 +304,7 @@ namespace WelteNor.Views.WarehouseContentPages.PullBulk
 
             // Remove the page beneath this one so that the PopAsync at the end returns two levels
             // back.
-            if (vm.LastChildTask && vm.Task.QtyToKit == inputDecimal && vm.CallingPage == CallingPage.PickingBin)
+            if (vm.LastChildTask && vm.Task.QtyToKit == inputDecimal && vm.CallingPage == CallingPage.PullingBulk)
             {
                 // Return to Bulk Derivation Page
                 this.Navigation.RemovePage(this.Navigation.NavigationStack[this.Navigation.NavigationStack.Count - 2]);

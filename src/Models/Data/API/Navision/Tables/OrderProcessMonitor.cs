@@ -1,8 +1,5 @@
 using System;
-using WelteNor.Extensions;
 using WelteNor.Models.Data.API.Navision.Tables.SelvaRen;
-using WelteNor.Models.Data.API.Navision.SelvaRen.OrderProcessMonitor.Lines;
-using WelteNor.Models.Data.API.Navision.SelvaRen.SalesHeaders;
 
 namespace WelteNor.Models.Data.API.Navision.Tables
 {

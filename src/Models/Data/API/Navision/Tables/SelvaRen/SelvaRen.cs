@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Threading.Tasks;
-using WelteNor.Models.Data.API.Navision.SelvaRen.BOMComponents;
 using WelteNor.Models.Data.API.Navision.SelvaRen.Items.BomComponents;
 using WelteNor.Models.Data.API.Navision.SelvaRen.Items.WhereUsed;
 using Xamarin.Forms;

@@ -1,7 +1,6 @@
 using RestSharp;
 using System;
 using WelteNor.Models.Data.API.Navision.Tables.SelvaRen;
-using WelteNor.Models.Data.API.Navision.SelvaRen.WarehouseEmployee.DeleteByUsername;
 
 namespace WelteNor.Models.Data.API.Navision.SelvaRen.RalrenorDailyProductionSchedule.PrintTaskSheet
 {

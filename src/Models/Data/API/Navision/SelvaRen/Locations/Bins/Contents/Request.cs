@@ -1,6 +1,5 @@
 using RestSharp;
 using System;
-using WelteNor.Functions;
 using WelteNor.Models.Data.API.Navision.Tables.SelvaRen;
 
 namespace WelteNor.Models.Data.API.Navision.SelvaRen.Locations.Bins.Contents

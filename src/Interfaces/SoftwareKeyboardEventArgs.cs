@@ -1,0 +1,8 @@
+using System;
+
+namespace WelteNor.Interfaces
+{
+    public class SoftwareKeyboardEventArgs : EventArgs
+    {
+    }
+}
