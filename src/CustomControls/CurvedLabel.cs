@@ -19,7 +19,7 @@ namespace WelteNor.CustomControls {
         /// Bindable Property for setting the background color
         /// </summary>
         public static readonly BindableProperty CurvedBackgroundColorProperty =
- BindableProperty.Create(propertyName: "CurvedCornerRadius",
+ BindableProperty.Create(propertyName: "CurvedBackgroundColor",
                          returnType: typeof(Color),
                          declaringType: typeof(CurvedLabel),
                          defaultValue: Color.FromHex("#ab0000"));

@@ -141,8 +141,8 @@ namespace WelteNor.Views
                 }
                 else
                 {
-                    username = txtUsername.Text;
-                    password = txtPassword.Text;
+                    username = txtUsername.Text ?? "";
+                    password = txtPassword.Text ?? "";
                 }
 
                 // Cleared before the network calls so the credentials do not stay on screen while

@@ -12,7 +12,7 @@ namespace WelteNor.Views
     public partial class UpdatePage : ContentPage
     {
         UpdateViewModel vm;
-        private const string updatePath = "https://updates.example/weltenor.apk";
+        private static readonly string updatePath = Environment.GetEnvironmentVariable("WELTENOR_UPDATE_URL") ?? "https://updates.example/weltenor.apk";
         public UpdatePage()
         {
             InitializeComponent();

@@ -34,7 +34,7 @@ namespace WelteNor.Host
 
         List<Page> shown = new();
 
-        /// <summary>A line shown above the next screen (what a device would show outside the app).</summary>
+        /// <summary>A line shown above the screen until the next command (what a device shows outside the app).</summary>
         public static void Note(string text) => notes.Enqueue(text);
 
         /// <summary>
@@ -102,6 +102,7 @@ namespace WelteNor.Host
         public string Run(string command)
         {
             string error = null;
+            notes.Clear();
             loop.Send(_ =>
             {
                 try { error = Execute(command.Trim()); }
@@ -342,7 +343,7 @@ namespace WelteNor.Host
         string Render()
         {
             var screen = new StringBuilder();
-            while (notes.TryDequeue(out var note)) screen.AppendLine(note);
+            foreach (var note in notes) screen.AppendLine(note);
             var main = Application.Current?.MainPage;
             if (main == null) return screen.Append("(no page)").ToString();
             var chain = Chain(main);

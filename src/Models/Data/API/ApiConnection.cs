@@ -1,3 +1,4 @@
+using System;
 using Newtonsoft.Json;
 using RestSharp;
 using WelteNor.Models.Data.API.Credentials;
@@ -32,7 +33,7 @@ namespace WelteNor.Models.Data.API
             return new ApiConnection()
             {
                 AuthorizationParameter = Credentials.Live.AuthorizationParameter,
-                BaseURL = "https://warehouse-api.example", //Live
+                BaseURL = Environment.GetEnvironmentVariable("WELTENOR_LIVE_URL") ?? "https://warehouse-api.example", //Live
                 Timeout = 10000
             };
         }
@@ -42,7 +43,7 @@ namespace WelteNor.Models.Data.API
             return new ApiConnection()
             {
                 AuthorizationParameter = Credentials.Test.AuthorizationParameter,
-                BaseURL = "https://warehouse-api-test.example", //Test
+                BaseURL = Environment.GetEnvironmentVariable("WELTENOR_TEST_URL") ?? "https://warehouse-api-test.example", //Test
                 Timeout = 10000
             };
         }
