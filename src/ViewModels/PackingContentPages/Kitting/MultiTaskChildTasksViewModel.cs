@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using WelteNor.Models.Data.API.Navision.Tables.SelvaRen;
 using WelteNor.Models.Data.API.Navision.SelvaRen.RalrenorDailyProductionSchedule.Tasks;
 using Newtonsoft.Json;
+using KitCompleteRequest = WelteNor.Models.Data.API.Navision.SelvaRen.RalrenorDailyProductionSchedule.KitComplete.KitCompleteRequest;
 
 namespace WelteNor.ViewModels.PackingContentPages.Kitting
 {
@@ -106,9 +107,11 @@ namespace WelteNor.ViewModels.PackingContentPages.Kitting
                 // A parent whose ChildTasks is null throws here, and the catch turns that into a
                 // bare Exception.
                 foreach (RALRENOR_Daily_Production_Schedule t in tasks)
+                {
                     childTasks.AddRange(t.ChildTasks.ToList());
-                foreach (RALRENOR_Daily_Production_Schedule t in childTasks)
-                    t.ParentTaskDescription = tasks.First().TaskDescription;
+                    foreach (RALRENOR_Daily_Production_Schedule c in t.ChildTasks)
+                        c.ParentTaskDescription = t.TaskDescription;
+                }
 
                 // Incomplete kits come first (false sorts before true), then by bin ranking, and a
                 // missing bin sorts as "zzzz" so it falls near the end.
@@ -142,8 +145,33 @@ namespace WelteNor.ViewModels.PackingContentPages.Kitting
             }
         }
 
+        /// <summary>
+        /// Marks the kit of every listed task complete in the scanned bin, as the single-task page
+        /// does for one task, then clears the multiple tasks list.
+        /// </summary>
         public async Task KitComplete(string bin)
         {
+            IsBusy = true;
+            try
+            {
+                var username = ((Models.Authenticate.Response)Xamarin.Forms.Application.Current.Properties["loginResponse"]).Username.ToUpper();
+                foreach (var taskID in TasksToPullBulk.Select(t => t.TaskID).Distinct())
+                {
+                    var request = new WelteNor.Models.Data.API.Navision.SelvaRen.RalrenorDailyProductionSchedule.KitComplete.Request(new KitCompleteRequest { TaskID = taskID, Username = username, Bin = bin });
+                    var response = await Task.Run(() => request.Send(taskID));
+                    if (response == null)
+                        throw new KitCompleteException("No response");
+                    if (response.StatusCode != HttpStatusCode.OK)
+                        throw new KitCompleteException("Status code returned was " + response.StatusDescription);
+                    if (response.Content.Length > 0)
+                        throw new KitCompleteException(response.Content);
+                }
+            }
+            finally
+            {
+                IsBusy = false;
+            }
+            ClearMultiTaskListTrigger();
         }
     }
 }

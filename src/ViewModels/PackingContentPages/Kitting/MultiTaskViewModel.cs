@@ -31,7 +31,7 @@ namespace WelteNor.ViewModels.PackingContentPages.Kitting
         string spinnerText;
         public string SpinnerText { get => spinnerText; set => SetProperty(ref spinnerText, value); }
 
-        string searchText;
+        string searchText = "";
         public string SearchText { get => searchText; set => SetProperty(ref searchText, value); }
 
         public string CameraIcon => "\uf030";

@@ -32,7 +32,7 @@ namespace WelteNor.ViewModels.SharedPages.BinContents
 
         public string CameraIcon { get; } = "\uF030";
 
-        private string searchText;
+        private string searchText = "";
 
         public string SearchText
         {

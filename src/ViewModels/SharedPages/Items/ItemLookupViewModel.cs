@@ -31,7 +31,7 @@ namespace WelteNor.ViewModels.SharedPages.Items
 
         public delegate void ItemSelectedAction();
 
-        private string searchText;
+        private string searchText = "";
 
         private string spinnerText;
 

@@ -326,7 +326,7 @@ namespace WelteNor.ViewModels.WarehouseContentPages.PullBulk
                 FromLocation = "YORK",
                 ItemNo = Task.ItemNo,
                 Quantity = quantity,
-                Reason = "PACKING REPLACE " + Task.TaskID + " " + username + "_" + DateTime.Now.ToString("yyyyMMddHHmmssff"),
+                Reason = "PACKING REPLACE " + Task.ReferencedTaskID + " " + username + "_" + DateTime.Now.ToString("yyyyMMddHHmmssff"),
                 RecordID = DamagedLog.RecordID,
                 ToBin = "RAWPRDFLR",
                 ToLocation = "YORK",
@@ -364,8 +364,7 @@ namespace WelteNor.ViewModels.WarehouseContentPages.PullBulk
         }
         /// <summary>
         /// Prints the sheet for the referenced task on an empty printer name. Any non-empty body on
-        /// a 200 is treated as a service error message. That body is thrown as
-        /// CreateHeaderException, not PrintTaskSheetException, so callers must catch both.
+        /// a 200 is treated as a service error message and thrown as PrintTaskSheetException.
         /// </summary>
         public async Task PrintTaskSheet()
         {
@@ -400,7 +399,7 @@ namespace WelteNor.ViewModels.WarehouseContentPages.PullBulk
             if (response.Content.Length > 0)
             {
                 IsBusy = false;
-                throw new CreateHeaderException(response.Content);
+                throw new PrintTaskSheetException(response.Content);
             }
 
             IsBusy = false;

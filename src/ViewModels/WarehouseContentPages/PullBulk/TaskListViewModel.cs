@@ -109,11 +109,10 @@ namespace WelteNor.ViewModels.WarehouseContentPages.PullBulk
                 var tasks = Newtonsoft.Json.JsonConvert.DeserializeObject<List<RALRENOR_Daily_Production_Schedule>>(response.Content);
 
                 // Tasks are grouped as RUSH, then ORDER, then everything else, each group by
-                // scheduled date. A description holding both words appears in both the RUSH and
-                // ORDER groups, so that task is listed twice. A null description throws and the
-                // search fails.
+                // scheduled date. A description holding both words is listed with RUSH. A null
+                // description throws and the search fails.
                 var rushTasks = tasks.Where(t => t.TaskDescription.ToUpper().Contains("RUSH")).OrderBy(t => t.ScheduledDate).ToList();
-                var orderTasks = tasks.Where(t => t.TaskDescription.ToUpper().Contains("ORDER")).OrderBy(t => t.ScheduledDate).ToList();
+                var orderTasks = tasks.Where(t => t.TaskDescription.ToUpper().Contains("ORDER") && !t.TaskDescription.ToUpper().Contains("RUSH")).OrderBy(t => t.ScheduledDate).ToList();
                 var normalTasks = tasks.Where(t => (!t.TaskDescription.ToUpper().Contains("RUSH") && 
                                                    !t.TaskDescription.ToUpper().Contains("ORDER"))).OrderBy(t => t.ScheduledDate).ToList();
 

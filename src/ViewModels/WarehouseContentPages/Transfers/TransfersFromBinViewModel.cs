@@ -41,7 +41,7 @@ namespace WelteNor.ViewModels.WarehouseContentPages.Transfers
         }
 
         private List<Transfer> transfers;
-        private string searchText;
+        private string searchText = "";
         public string SearchText
         {
             get

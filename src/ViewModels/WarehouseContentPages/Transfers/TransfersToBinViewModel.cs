@@ -392,7 +392,7 @@ namespace WelteNor.ViewModels.WarehouseContentPages.Transfers
 
             string binCode = BinText.ToUpper();
 
-            BinText = null;
+            BinText = "";
 
             WelteNor.Models.Data.API.Navision.SelvaRen.Bins.Request request = new WelteNor.Models.Data.API.Navision.SelvaRen.Bins.Request(locationCode, binCode);
 

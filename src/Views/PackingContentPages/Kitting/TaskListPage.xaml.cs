@@ -140,8 +140,8 @@ namespace WelteNor.Views.PackingContentPages.Kitting
         /// </summary>
         private async void Vm_TaskSelected(RALRENOR_Daily_Production_Schedule task)
         {
-            ChildTasksViewModel vm = new ChildTasksViewModel(task);
-            ChildTasksPage page = new ChildTasksPage(vm);
+            ChildTasksViewModel childVm = new ChildTasksViewModel(task);
+            ChildTasksPage page = new ChildTasksPage(childVm);
             await Navigation.PushAsync(page);
             vm.SelectedTask = null;
         }

@@ -211,7 +211,7 @@ namespace WelteNor.Views.WarehouseContentPages.PullBulk
                 {
                     input = "0";
                 }
-                inputDecimal = Convert.ToDecimal(input);
+                if (!decimal.TryParse(input, out inputDecimal)) inputDecimal = 0;
                 // Valid input is above 0 and no more than max. Anything else asks again.
                 if (inputDecimal > 0 && inputDecimal <= Convert.ToDecimal(max))
                 {
@@ -368,9 +368,8 @@ namespace WelteNor.Views.WarehouseContentPages.PullBulk
 
             }
 
-            // This branch does not check quantity. It runs whenever the view model flags the last
-            // multi task.
-            if (vm.LastMultiTask && vm.CallingPage == CallingPage.MultiKit)
+            // Runs when the last multi task's component is pulled in full.
+            if (vm.LastMultiTask && vm.Task.QtyToKit == inputDecimal && vm.CallingPage == CallingPage.MultiKit)
             {
                 String input = null;
 
@@ -434,7 +433,7 @@ namespace WelteNor.Views.WarehouseContentPages.PullBulk
                 {
                     input = "0";
                 }
-                inputDecimal = Convert.ToDecimal(input);
+                if (!decimal.TryParse(input, out inputDecimal)) inputDecimal = 0;
                 if (inputDecimal > 0 && inputDecimal <= Convert.ToDecimal(max))
                 {
                     inputValid = true;

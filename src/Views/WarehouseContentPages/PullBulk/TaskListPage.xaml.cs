@@ -97,8 +97,8 @@ namespace WelteNor.Views.WarehouseContentPages.PullBulk
 
 		private async void Vm_TaskSelected(RALRENOR_Daily_Production_Schedule task)
 		{
-			var vm = new BulkChildTasksViewModel(task);
-			var page = new BulkChildTasksPage(vm);
+			var childVm = new BulkChildTasksViewModel(task);
+			var page = new BulkChildTasksPage(childVm);
 
 			var childTasksSelected = task.ChildTasks.Where(c => c.InvPostingGroup == "LCFGRM" || c.InvPostingGroup == "LCFGRMILG");
 

@@ -1,3 +1,4 @@
+using System;
 namespace WelteNor.Models.Data.API.AlmeviaARS.Views
 {
     /// <summary>
@@ -9,5 +10,6 @@ namespace WelteNor.Models.Data.API.AlmeviaARS.Views
         public string Bin { get; set; }
         public string Rush { get; set; }
         public string Part_Number { get; set; }
+        public DateTime? ScheduledDate { get; set; }
     }
 }
