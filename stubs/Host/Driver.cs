@@ -67,7 +67,7 @@ namespace WelteNor.Host
             }
             var driver = new Driver();
             loop.Crashed += driver.Crashes.Add;
-            loop.Crashed += e => Note($"CRASH: {e.GetType().Name}: {e.Message}");
+            loop.Crashed += e => Note($"CRASH: {e.GetBaseException().GetType().Name}: {e.GetBaseException().Message}");
             loop.AfterEach = driver.FollowPages;
             loop.Send(_ =>
             {
@@ -319,7 +319,7 @@ namespace WelteNor.Host
             var leaf = Leaf;
             var names = Names(leaf);
             var found = Descendants(leaf).OfType<T>()
-                .Where(e => names.TryGetValue(e, out var n) && n == name || e.StyleId == name)
+                .Where(e => names.TryGetValue(e, out var n) ? n == name : e.StyleId == name || name == "list" && e is ListView)
                 .OrderByDescending(Visible).FirstOrDefault();
             return found ?? throw new InvalidOperationException($"no {typeof(T).Name.ToLowerInvariant()} named {name} on this page");
         }
@@ -415,7 +415,7 @@ namespace WelteNor.Host
                     if (busy.IsRunning) screen.AppendLine(indent + "(busy)");
                     return;
                 case ListView list:
-                    screen.AppendLine($"{indent}[list {name}]");
+                    screen.AppendLine($"{indent}[list {name ?? "list"}]");
                     var items = Items(list);
                     for (int i = 0; i < items.Count; i++)
                         screen.AppendLine($"{indent}  {i + 1}. {Row(list, items[i])}");
