@@ -190,6 +190,17 @@ namespace WelteNor.Host
                     entry.SendCompleted();
                     return null;
                 case "click":
+                    if (int.TryParse(text, out var rowNumber))
+                    {
+                        // click LIST N: the button in row N of a list
+                        var rows = Items(Find<ListView>(name));
+                        if (rowNumber < 1 || rowNumber > rows.Count) return $"{name} has no row {text}";
+                        var cell = RowCell(Find<ListView>(name), rows[rowNumber - 1]) as ViewCell;
+                        var rowButton = cell == null ? null : Descendants(cell.View).OfType<Button>().FirstOrDefault();
+                        if (rowButton == null) return $"row {text} of {name} has no button";
+                        rowButton.SendClicked();
+                        return null;
+                    }
                     var clickable = FindClickable(rest);
                     if (clickable == null) return $"no button {rest}";
                     if (!((VisualElement)clickable).IsEnabled) return $"{rest} is disabled";
@@ -424,13 +435,20 @@ namespace WelteNor.Host
             foreach (var child in Children(element)) Write(child, screen, names, indent);
         }
 
-        static string Row(ListView list, object item)
+        static Cell RowCell(ListView list, object item)
         {
             var template = list.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, list) : list.ItemTemplate;
-            if (template == null) return Flat(item?.ToString());
+            if (template == null) return null;
             var cell = (Cell)template.CreateContent();
             cell.Parent = list;
             cell.BindingContext = item;
+            return cell;
+        }
+
+        static string Row(ListView list, object item)
+        {
+            var cell = RowCell(list, item);
+            if (cell == null) return Flat(item?.ToString());
             if (cell is TextCell textCell) return Flat(string.Join(" | ", new[] { textCell.Text, textCell.Detail }.Where(t => !string.IsNullOrEmpty(t))));
             var lines = new StringBuilder();
             new Driver().Write(((ViewCell)cell).View, lines, new Dictionary<object, string>(), "");
