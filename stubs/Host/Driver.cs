@@ -391,7 +391,7 @@ namespace WelteNor.Host
         static string Flat(string text) => string.Concat((text ?? "").Replace("\r", "").Replace("\n", " / ")
             .Select(c => c >= '\ue000' && c <= '\uf8ff' ? $"\\u{(int)c:x4}" : c.ToString()));
 
-        void Write(Element element, StringBuilder screen, Dictionary<object, string> names, string indent)
+        static void Write(Element element, StringBuilder screen, Dictionary<object, string> names, string indent)
         {
             if (element is VisualElement visual && !visual.IsVisible) return;
             names.TryGetValue(element, out var name);
@@ -451,7 +451,7 @@ namespace WelteNor.Host
             if (cell == null) return Flat(item?.ToString());
             if (cell is TextCell textCell) return Flat(string.Join(" | ", new[] { textCell.Text, textCell.Detail }.Where(t => !string.IsNullOrEmpty(t))));
             var lines = new StringBuilder();
-            new Driver().Write(((ViewCell)cell).View, lines, new Dictionary<object, string>(), "");
+            Write(((ViewCell)cell).View, lines, new Dictionary<object, string>(), "");
             return string.Join(" | ", lines.ToString().Split('\n', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries));
         }
     }
