@@ -17,6 +17,7 @@ namespace WelteNor.Views
             { "Warehouse", MenuItemType.Warehouse },
             { "Custom Packaging", MenuItemType.Packing },
             { "Shipping", MenuItemType.Shipping },
+            { "Cabling Warehouse", MenuItemType.CablingWarehouse },
             { "Inventory", MenuItemType.Inventory },
             { "About", MenuItemType.About },
             { "Logout", MenuItemType.Logout }
@@ -44,6 +45,7 @@ namespace WelteNor.Views
                 case MenuItemType.Warehouse: Detail = new NavigationPage(new WarehousePage()); break;
                 case MenuItemType.Packing: Detail = new NavigationPage(new PackingPage()); break;
                 case MenuItemType.Shipping: Detail = new NavigationPage(new ShippingPage()); break;
+                case MenuItemType.CablingWarehouse: Detail = new NavigationPage(new CablingWarehousePage()); break;
                 case MenuItemType.Inventory: Detail = new NavigationPage(new InventoryPage()); break;
                 case MenuItemType.About: Detail = new NavigationPage(new AboutPage()); break;
                 case MenuItemType.Logout:

@@ -347,6 +347,28 @@ namespace WelteNor.Server
                 order.WareHouseStatus = Math.Max(order.WareHouseStatus, 3);
                 return Text(null);
             }));
+
+            // ---- cabling: pick a production order ----
+            const string production = "/navision/SelvaRen/ProductionOrder/{prodOrderNo}";
+            app.MapGet(production + "/Lines", (string prodOrderNo) => Locked(store, () =>
+                Results.Json(store.ProdOrderLines.Where(l => Same(l.ProdOrderNo, prodOrderNo)).OrderBy(l => l.LineNo).ToList())));
+            app.MapGet(production + "/ComponentsToPick", (string prodOrderNo) => Locked(store, () =>
+            {
+                var components = store.ProdOrderComponents.Where(c => Same(c.ProdOrderNo, prodOrderNo)).OrderBy(c => c.LineNo).ToList();
+                foreach (var c in components)
+                    c.BinCode = store.Candidates(c.ItemNo, c.ProdOrderNo).Select(x => x.bin.Code).FirstOrDefault() ?? "";
+                return Results.Json(components);
+            }));
+            app.MapPost(production + "/PickComponent", (string prodOrderNo, Movement m) => Locked(store, () =>
+            {
+                var component = store.ProdOrderComponents.FirstOrDefault(c => Same(c.ProdOrderNo, prodOrderNo) && c.LineNo == m.LineNo && Same(c.ItemNo, m.ItemNo));
+                if (component == null) return Text($"Production order {prodOrderNo} has no component {m.ItemNo} on line {m.LineNo}");
+                if (m.Quantity > component.Remaining) return Text($"Only {component.Remaining} of {m.ItemNo} remain to pick");
+                var error = store.Move(component.ItemNo, m.FromBin, "RAWPRDFLR", m.Quantity);
+                if (error != null) return Text(error);
+                component.Picked += m.Quantity;
+                return Text(null);
+            }));
         }
     }
 }

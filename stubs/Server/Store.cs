@@ -200,6 +200,27 @@ namespace WelteNor.Server
         public bool Overpicked => OutstandingQuantityToPick < 0;
     }
 
+    public class ProdOrderLine
+    {
+        public string ProdOrderNo { get; set; }
+        public int LineNo { get; set; }
+        public string ItemNo { get; set; }
+        public string Description { get; set; }
+        public decimal Quantity { get; set; }
+    }
+
+    public class ProdOrderComponent
+    {
+        public string ProdOrderNo { get; set; }
+        public int LineNo { get; set; }
+        public string ItemNo { get; set; }
+        public string Description { get; set; }
+        public string BinCode { get; set; } = "";
+        public decimal Quantity { get; set; }
+        public decimal Picked { get; set; }
+        public decimal Remaining => Quantity - Picked;
+    }
+
     public class Store
     {
         public const string Location = "YORK";
@@ -222,6 +243,8 @@ namespace WelteNor.Server
         public List<Exclusion> Exclusions { get; set; } = new();
         public List<SalesOrder> SalesOrders { get; set; } = new();
         public List<SalesLine> SalesLines { get; set; } = new();
+        public List<ProdOrderLine> ProdOrderLines { get; set; } = new();
+        public List<ProdOrderComponent> ProdOrderComponents { get; set; } = new();
 
         public static bool Same(string a, string b) => string.Equals(a?.Trim(), b?.Trim(), StringComparison.OrdinalIgnoreCase);
 

@@ -56,7 +56,7 @@ namespace WelteNor.Tests
         public void Job6_MenuOpensEachPageInsideANavigationPage()
         {
             using var s = new Session();
-            foreach (var (entry, title) in new[] { ("Warehouse", "Warehouse"), ("Custom Packaging", "Custom Packaging"), ("Shipping", "Shipping"), ("Inventory", "Inventory"), ("About", "About"), ("Overview", "Overview") })
+            foreach (var (entry, title) in new[] { ("Warehouse", "Warehouse"), ("Custom Packaging", "Custom Packaging"), ("Shipping", "Shipping"), ("Cabling Warehouse", "Cabling Warehouse"), ("Inventory", "Inventory"), ("About", "About"), ("Overview", "Overview") })
                 s.Expect($"=== {title} ===", $"menu {entry}");
             Assert.Contains("toolbar: [Refresh]", s.Driver.Screen());
             s.Expect("=== LoginPage ===", "menu Logout");

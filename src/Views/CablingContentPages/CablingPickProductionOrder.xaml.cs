@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using WelteNor.Models.Data.API.Navision.Tables.SelvaRen;
 using WelteNor.ViewModels.CablingContentPages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -31,17 +33,50 @@ namespace WelteNor.Views.CablingContentPages
 
         async void Entry_Completed(object sender, EventArgs e)
         {
+            var prodOrderNo = vm.ProductionOrderNumber.Trim().ToUpper();
+            vm.ProductionOrderNumber = "";
+
+            if (prodOrderNo.Length == 0) return;
+
+            try
+            {
+                if (vm.ProdOrderLines.Any(l => l.ProdOrderNo == prodOrderNo))
+                    await DisplayAlert("ALREADY IN LIST", "Order " + prodOrderNo + " is already in the list!", "OK");
+                else if (!await vm.AddOrder(prodOrderNo))
+                    await DisplayAlert("NOT AVAILABLE", "Order " + prodOrderNo + " not available to pick or does not exist!", "OK");
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("ERROR", "Could not load order " + prodOrderNo, "OK");
+            }
+
+            CablingPickProductionOrder_Appearing(this, EventArgs.Empty);
         }
+
+        /// <summary>
+        /// The remove button sits on the order's first line and takes all of its lines away.
+        /// </summary>
         void Button_Clicked(object sender, EventArgs e)
         {
+            var prodOrderNo = ((Prod_Order_Line)((Button)sender).BindingContext).ProdOrderNo;
+            foreach (var line in vm.ProdOrderLines.Where(l => l.ProdOrderNo == prodOrderNo).ToList())
+                vm.ProdOrderLines.Remove(line);
         }
 
         async void ButtonPickOrders_Clicked(object sender, EventArgs e)
         {
+            var nextPage = new CablingPickProductionOrderItem(vm.ProdOrderLines.Select(l => l.ProdOrderNo).Distinct().ToList());
+            nextPage.Disappearing += NextPage_Disappearing;
+            await Navigation.PushAsync(nextPage);
         }
 
+        /// <summary>
+        /// The list is kept when picking stopped early, and cleared once every component is picked.
+        /// </summary>
         void NextPage_Disappearing(object sender, EventArgs e)
         {
+            if (((CablingPickProductionOrderItem)sender).ClearForm)
+                vm.ProdOrderLines.Clear();
         }
         void Button_Clicked_1(object sender, EventArgs e)
         {

@@ -320,6 +320,28 @@ namespace WelteNor.Models.Data.API
 
         #endregion Picking
 
+        #region Production Orders
+
+        public static Endpoint Navision_SelvaRen_ProductionOrder_Lines = new Endpoint()
+        {
+            Method = Method.GET,
+            URL = "/navision/SelvaRen/ProductionOrder/{prodOrderNo}/Lines"
+        };
+
+        public static Endpoint Navision_SelvaRen_ProductionOrder_ComponentsToPick = new Endpoint()
+        {
+            Method = Method.GET,
+            URL = "/navision/SelvaRen/ProductionOrder/{prodOrderNo}/ComponentsToPick"
+        };
+
+        public static Endpoint Navision_SelvaRen_ProductionOrder_PickComponent = new Endpoint()
+        {
+            Method = Method.POST,
+            URL = "/navision/SelvaRen/ProductionOrder/{prodOrderNo}/PickComponent"
+        };
+
+        #endregion Production Orders
+
 
         #endregion AlmeviaARS
 

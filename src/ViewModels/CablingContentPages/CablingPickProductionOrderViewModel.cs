@@ -1,0 +1,92 @@
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Threading.Tasks;
+using WelteNor.Models.Data.API.Navision.Tables.SelvaRen;
+using Xamarin.Forms;
+using Lines = WelteNor.Models.Data.API.Navision.SelvaRen.ProductionOrder.Lines;
+
+namespace WelteNor.ViewModels.CablingContentPages
+{
+    /// <summary>
+    /// Holds the lines of the production orders scanned for one picking run.
+    /// </summary>
+    public class CablingPickProductionOrderViewModel : BaseViewModel
+    {
+        private bool scannerEntryVisible = true;
+        private bool keyboardEntryVisible;
+        private string buttonText = "\uF02A";
+        private string productionOrderNumber = "";
+
+        public bool ScannerEntryVisible
+        {
+            set => SetProperty(ref scannerEntryVisible, value);
+            get => scannerEntryVisible;
+        }
+
+        public bool KeyboardEntryVisible
+        {
+            set => SetProperty(ref keyboardEntryVisible, value);
+            get => keyboardEntryVisible;
+        }
+
+        public string ButtonText
+        {
+            set => SetProperty(ref buttonText, value);
+            get => buttonText;
+        }
+
+        public Command SwitchVisibility => new Command(() =>
+        {
+            ScannerEntryVisible = !ScannerEntryVisible;
+            KeyboardEntryVisible = !KeyboardEntryVisible;
+
+            if (ScannerEntryVisible)
+                ButtonText = "\U0000F02A";
+            else
+                ButtonText = "\U0000F11C";
+        });
+
+        public string ProductionOrderNumber
+        {
+            set => SetProperty(ref productionOrderNumber, value);
+            get => productionOrderNumber;
+        }
+
+        public ObservableCollection<Prod_Order_Line> ProdOrderLines { get; } = new ObservableCollection<Prod_Order_Line>();
+
+        public bool CanPickOrders => ProdOrderLines.Count > 0;
+
+        public CablingPickProductionOrderViewModel()
+        {
+            ProdOrderLines.CollectionChanged += (sender, e) => OnPropertyChanged(nameof(CanPickOrders));
+        }
+
+        /// <summary>
+        /// Adds the order's lines and returns false when it has none; throws when they could not
+        /// be loaded.
+        /// </summary>
+        public async Task<bool> AddOrder(string prodOrderNo)
+        {
+            IsBusy = true;
+            SpinnerText = "Loading " + prodOrderNo;
+
+            try
+            {
+                var request = new Lines.Request();
+                var response = await Task.Run(() => request.Send(prodOrderNo));
+
+                if (response == null || response.StatusCode != System.Net.HttpStatusCode.OK) throw new Exception();
+
+                var lines = JsonConvert.DeserializeObject<List<Prod_Order_Line>>(response.Content);
+                if (lines == null || lines.Count == 0) return false;
+
+                lines[0].RemoveVisible = true;
+                lines.ForEach(ProdOrderLines.Add);
+                return true;
+            }
+            finally { IsBusy = false; }
+        }
+    }
+}
