@@ -17,45 +17,13 @@ namespace WelteNor.ViewModels.CablingContentPages
     /// Picks the components of the listed production orders one by one: the bin is scanned first,
     /// then the item, into the same entry.
     /// </summary>
-    public class CablingPickProductionOrderItemViewModel : BaseViewModel
+    public class CablingPickProductionOrderItemViewModel : ScannerToggleViewModel
     {
-        private bool scannerEntryVisible = true;
-        private bool keyboardEntryVisible;
-        private string buttonText = "\uF02A";
         private string entryText = "";
         private bool binValidated;
         private Prod_Order_Component componentToPick;
 
         public List<string> ProdOrderNos { get; set; } = new List<string>();
-
-        public bool ScannerEntryVisible
-        {
-            set => SetProperty(ref scannerEntryVisible, value);
-            get => scannerEntryVisible;
-        }
-
-        public bool KeyboardEntryVisible
-        {
-            set => SetProperty(ref keyboardEntryVisible, value);
-            get => keyboardEntryVisible;
-        }
-
-        public string ButtonText
-        {
-            set => SetProperty(ref buttonText, value);
-            get => buttonText;
-        }
-
-        public Command SwitchVisibility => new Command(() =>
-        {
-            ScannerEntryVisible = !ScannerEntryVisible;
-            KeyboardEntryVisible = !KeyboardEntryVisible;
-
-            if (ScannerEntryVisible)
-                ButtonText = "\U0000F02A";
-            else
-                ButtonText = "\U0000F11C";
-        });
 
         public string EntryText
         {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using WelteNor.Models.Data.API.Navision.Tables.SelvaRen;
-using Xamarin.Forms;
 using Lines = WelteNor.Models.Data.API.Navision.SelvaRen.ProductionOrder.Lines;
 
 namespace WelteNor.ViewModels.CablingContentPages
@@ -12,41 +11,9 @@ namespace WelteNor.ViewModels.CablingContentPages
     /// <summary>
     /// Holds the lines of the production orders scanned for one picking run.
     /// </summary>
-    public class CablingPickProductionOrderViewModel : BaseViewModel
+    public class CablingPickProductionOrderViewModel : ScannerToggleViewModel
     {
-        private bool scannerEntryVisible = true;
-        private bool keyboardEntryVisible;
-        private string buttonText = "\uF02A";
         private string productionOrderNumber = "";
-
-        public bool ScannerEntryVisible
-        {
-            set => SetProperty(ref scannerEntryVisible, value);
-            get => scannerEntryVisible;
-        }
-
-        public bool KeyboardEntryVisible
-        {
-            set => SetProperty(ref keyboardEntryVisible, value);
-            get => keyboardEntryVisible;
-        }
-
-        public string ButtonText
-        {
-            set => SetProperty(ref buttonText, value);
-            get => buttonText;
-        }
-
-        public Command SwitchVisibility => new Command(() =>
-        {
-            ScannerEntryVisible = !ScannerEntryVisible;
-            KeyboardEntryVisible = !KeyboardEntryVisible;
-
-            if (ScannerEntryVisible)
-                ButtonText = "\U0000F02A";
-            else
-                ButtonText = "\U0000F11C";
-        });
 
         public string ProductionOrderNumber
         {
