@@ -62,23 +62,23 @@ namespace WelteNor.ViewModels.CablingContentPages
         }
 
         /// <summary>
-        /// Loads the components of every listed order and takes the first that still needs picking
-        /// from a bin; false when none is left. Throws when the list could not be loaded.
+        /// Goes through the listed orders in turn and takes the first component that still needs
+        /// picking from a bin; the orders after it are not asked. False when none is left. Throws
+        /// when a list could not be loaded.
         /// </summary>
         public async Task<bool> GetNextItemToPickAsync()
         {
-            var components = new List<Prod_Order_Component>();
+            BinValidated = false;
             foreach (var prodOrderNo in ProdOrderNos)
             {
                 var request = new ComponentsToPick.Request();
                 var response = await Task.Run(() => request.Send(prodOrderNo));
                 if (response == null || response.StatusCode != System.Net.HttpStatusCode.OK) throw new Exception();
-                components.AddRange(JsonConvert.DeserializeObject<List<Prod_Order_Component>>(response.Content));
+                ComponentToPick = JsonConvert.DeserializeObject<List<Prod_Order_Component>>(response.Content)
+                    .FirstOrDefault(c => c.Remaining > 0 && !string.IsNullOrEmpty(c.BinCode));
+                if (ComponentToPick != null) return true;
             }
-
-            BinValidated = false;
-            ComponentToPick = components.FirstOrDefault(c => c.Remaining > 0 && !string.IsNullOrEmpty(c.BinCode));
-            return ComponentToPick != null;
+            return false;
         }
 
         /// <summary>
