@@ -13,9 +13,6 @@ namespace WelteNor.Tests
             return s;
         }
 
-        static decimal Stock(Session s, string bin, string item) =>
-            s.Live.Stock.Where(x => x.BinCode == bin && x.ItemNo == item).Sum(x => x.Quantity);
-
         [Fact]
         public void Job26_PickEveryComponentOfTheListedOrders()
         {
@@ -30,9 +27,9 @@ namespace WelteNor.Tests
             s.Run("answer OK");
             Assert.Contains("[button ButtonPickOrders \"Pick Orders\"] (disabled)", s.WaitFor("=== Pick Production Order ==="));
             Assert.DoesNotContain("PO-2002", s.Run("show"));
-            Assert.Equal(1, Stock(s, "RAWPRDFLR", "1002-BLK"));
-            Assert.Equal(1, Stock(s, "RAWPRDFLR", "1003-MAG"));
-            Assert.Equal(24, Stock(s, "A-01-02", "1003-MAG"));
+            Assert.Equal(1, s.Stock("RAWPRDFLR", "1002-BLK"));
+            Assert.Equal(1, s.Stock("RAWPRDFLR", "1003-MAG"));
+            Assert.Equal(24, s.Stock("A-01-02", "1003-MAG"));
             Assert.All(s.Live.ProdOrderComponents, c => Assert.Equal(c.ProdOrderNo == "PO-2002" ? c.Quantity : 0, c.Picked));
         }
 
@@ -55,7 +52,7 @@ namespace WelteNor.Tests
             s.Run("answer OK");
             s.Expect("-- alert \"INCORRECT ITEM\"", "enter scannerEntry A-01-01", "enter scannerEntry ce311a");
             Assert.Contains("(Scan Item)", s.Run("answer OK"));
-            Assert.Equal(0, Stock(s, "RAWPRDFLR", "1002-BLK"));
+            Assert.Equal(0, s.Stock("RAWPRDFLR", "1002-BLK"));
         }
     }
 }

@@ -74,7 +74,7 @@ namespace WelteNor.Tests
             var log = s.Live.DamagedLog.Single();
             Assert.Equal(2, log.Quantity_Replaced);
             Assert.True(log.Replaced);
-            Assert.Equal(2, s.Live.Stock.Where(x => x.BinCode == "RAWPRDFLR" && x.ItemNo == "1002-BLK").Sum(x => x.Quantity));
+            Assert.Equal(2, s.Stock("RAWPRDFLR", "1002-BLK"));
         }
 
         [Fact]

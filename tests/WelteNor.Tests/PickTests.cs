@@ -13,9 +13,6 @@ namespace WelteNor.Tests
             return s;
         }
 
-        static decimal Stock(Session s, string bin, string item) =>
-            s.Live.Stock.Where(x => x.BinCode == bin && x.ItemNo == item).Sum(x => x.Quantity);
-
         [Fact]
         public void Job23_PickingEveryLineMovesStockAndTakesTheOrderOff()
         {
@@ -26,9 +23,9 @@ namespace WelteNor.Tests
             s.Run("answer 2");
             var screen = s.WaitFor("=== Order List ===");
             Assert.DoesNotContain("SO-1001", screen);
-            Assert.Equal(5, Stock(s, "SHIPPING", "1001-CYN"));
-            Assert.Equal(5, Stock(s, "SHIPPING", "1002-BLK"));
-            Assert.Equal(25, Stock(s, "A-01-01", "1001-CYN"));
+            Assert.Equal(5, s.Stock("SHIPPING", "1001-CYN"));
+            Assert.Equal(5, s.Stock("SHIPPING", "1002-BLK"));
+            Assert.Equal(25, s.Stock("A-01-01", "1001-CYN"));
             Assert.Equal(3, s.Live.SalesOrders[0].WareHouseStatus);
         }
 
@@ -43,8 +40,8 @@ namespace WelteNor.Tests
             s.Run("answer 2");
             s.WaitFor("=== Items To Pick ===");
             Assert.Equal(1, s.Live.SalesLines.Single(l => l.SalesOrderNo == "SO-1002" && l.ItemNo == "1002-BLK").QuantityPicked);
-            Assert.Equal(12, Stock(s, "B-02-02", "1002-BLK"));
-            Assert.Equal(1, Stock(s, "SHIPPING", "1002-BLK"));
+            Assert.Equal(12, s.Stock("B-02-02", "1002-BLK"));
+            Assert.Equal(1, s.Stock("SHIPPING", "1002-BLK"));
         }
 
         [Fact]
@@ -67,7 +64,7 @@ namespace WelteNor.Tests
             s.Run("answer OK");
             s.Expect("(max of 5)", "enter searchEntry 1001-CYN");
             Assert.Contains("-- prompt \"HOW MANY?\"", s.Run("answer 6"));
-            Assert.Equal(0, Stock(s, "SHIPPING", "1001-CYN"));
+            Assert.Equal(0, s.Stock("SHIPPING", "1001-CYN"));
         }
     }
 }

@@ -12,9 +12,6 @@ namespace WelteNor.Tests
             return s;
         }
 
-        static decimal Stock(Session s, string bin, string item) =>
-            s.Live.Stock.Where(x => x.BinCode == bin && x.ItemNo == item).Sum(x => x.Quantity);
-
         [Fact]
         public void Job16_PullingTheLastBulkKitsItCreatesTheHeaderAndPrintsTheSheet()
         {
@@ -27,8 +24,8 @@ namespace WelteNor.Tests
             s.WaitFor("=== Task List (Pull Bulk) ===");
             var child = s.Live.FindTask("10021");
             Assert.True(child.KitComplete);
-            Assert.Equal(96, Stock(s, "B-02-01", "3002-FOAM"));
-            Assert.Equal(4, Stock(s, "RAWPRDFLR", "3002-FOAM"));
+            Assert.Equal(96, s.Stock("B-02-01", "3002-FOAM"));
+            Assert.Equal(4, s.Stock("RAWPRDFLR", "3002-FOAM"));
             Assert.Contains(s.Live.Headers, h => h.Task_ID == "10002");
             var print = Assert.Single(s.Live.PrintLog);
             Assert.Equal(("TaskSheet", "PRN-WH-01", "10002"), (print.Kind, print.Printer, print.Subject));

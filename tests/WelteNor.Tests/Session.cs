@@ -55,6 +55,10 @@ namespace WelteNor.Tests
 
         public string Run(string command) => Driver.Run(command);
 
+        /// <summary>What the live server holds of an item in a bin (codes as stored).</summary>
+        public decimal Stock(string bin, string item) =>
+            Live.Stock.Where(x => x.BinCode == bin && x.ItemNo == item).Sum(x => x.Quantity);
+
         /// <summary>Waits for the text and fails the test if it does not show.</summary>
         public string WaitFor(string text)
         {

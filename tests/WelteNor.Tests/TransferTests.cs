@@ -12,9 +12,6 @@ namespace WelteNor.Tests
             return s;
         }
 
-        static decimal Stock(Session s, string bin, string item) =>
-            s.Live.Stock.Where(x => x.BinCode == bin && x.ItemNo == item).Sum(x => x.Quantity);
-
         [Fact]
         public void Job14_TransferFromABinJoinsTheListAndCanBeDeleted()
         {
@@ -22,7 +19,7 @@ namespace WelteNor.Tests
             s.Expect("1. 1001-CYN | 40 EACH", "tap ReceivingButton");
             s.Expect("-- prompt \"HOW MANY 1001-CYN?\"", "select list 1");
             s.Expect("1001-CYN | Toner cartridge cyan | 15  EACH from RECEIVING", "answer 15");
-            Assert.Equal(40, Stock(s, "RECEIVING", "1001-CYN"));
+            Assert.Equal(40, s.Stock("RECEIVING", "1001-CYN"));
             s.Expect("-- alert \"DELETING\"", "click TransfersList 1");
             var screen = s.Run("answer YES");
             Assert.DoesNotContain("1001-CYN", screen);
@@ -37,11 +34,11 @@ namespace WelteNor.Tests
             s.Expect("=== TO B-02-02 ===", "tab TO BIN", "enter binEntry b-02-02");
             s.Expect("(max of 5)", "select TransfersList 1");
             s.Expect("1002-BLK | Toner cartridge black | 3  EACH", "answer 2");
-            Assert.Equal(18, Stock(s, "A-01-01", "1002-BLK"));
+            Assert.Equal(18, s.Stock("A-01-01", "1002-BLK"));
             s.Expect("(max of 3)", "select TransfersList 1");
             s.Run("answer 3");
-            Assert.Equal(15, Stock(s, "A-01-01", "1002-BLK"));
-            Assert.Equal(15, Stock(s, "B-02-02", "1002-BLK"));
+            Assert.Equal(15, s.Stock("A-01-01", "1002-BLK"));
+            Assert.Equal(15, s.Stock("B-02-02", "1002-BLK"));
             Assert.DoesNotContain("1002-BLK", s.Driver.Screen());
             s.Run("tab FROM BIN");
             Assert.Contains("2. 1002-BLK | 15 EACH", s.Expect("=== YORK - A-01-01 ===", "enter searchEntry a-01-01"));
