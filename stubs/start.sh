@@ -8,10 +8,10 @@ cd "$(dirname "$0")/.."
 live_port=${WELTENOR_LIVE_PORT:-5080}
 test_port=${WELTENOR_TEST_PORT:-5081}
 dotnet build WelteNor.sln -v quiet -nologo >&2
-logs=$(mktemp -d)
-dotnet stubs/Server/bin/Debug/net10.0/Server.dll --urls "http://127.0.0.1:$live_port" >"$logs/live.log" 2>&1 &
+# the servers write to the same output as the host: a line per print job, and warnings
+dotnet stubs/Server/bin/Debug/net10.0/Server.dll --urls "http://127.0.0.1:$live_port" &
 live=$!
-dotnet stubs/Server/bin/Debug/net10.0/Server.dll --urls "http://127.0.0.1:$test_port" >"$logs/test.log" 2>&1 &
+dotnet stubs/Server/bin/Debug/net10.0/Server.dll --urls "http://127.0.0.1:$test_port" &
 test=$!
 trap 'kill $live $test 2>/dev/null' EXIT
 for port in "$live_port" "$test_port"; do

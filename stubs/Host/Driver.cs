@@ -34,7 +34,10 @@ namespace WelteNor.Host
 
         List<Page> shown = new();
 
-        /// <summary>A line shown above the screen until the next command (what a device shows outside the app).</summary>
+        // how many of the notes the last screen showed; the next command drops them
+        static int notesShown;
+
+        /// <summary>A line shown above the screen until a screen after it has shown it (what a device shows outside the app).</summary>
         public static void Note(string text) => notes.Enqueue(text);
 
         /// <summary>
@@ -72,6 +75,9 @@ namespace WelteNor.Host
             loop.Send(_ =>
             {
                 dialogs.Clear();
+                notes.Clear();
+                notesShown = 0;
+                loop.ForgetOperations();
                 Scanner.Next = null;
                 new App();
             }, null);
@@ -81,8 +87,9 @@ namespace WelteNor.Host
         }
 
         /// <summary>
-        /// Waits until the main loop is empty, no animation runs and no request is in flight, for
-        /// a quiet spell in a row.
+        /// Waits until the main loop is empty, every async void handler has finished or waits on an
+        /// open alert, action sheet or prompt, no animation runs and no request is in flight, for a
+        /// quiet spell in a row.
         /// </summary>
         public void WaitIdle(int quietMs = 300, int timeoutMs = 30000)
         {
@@ -90,7 +97,7 @@ namespace WelteNor.Host
             var quiet = Stopwatch.StartNew();
             while (total.ElapsedMilliseconds < timeoutMs)
             {
-                if (loop.Busy || services.AnimationsRunning || HttpWatch.InFlight > 0 || ThreadPool.PendingWorkItemCount > 0)
+                if (loop.Busy || loop.Operations > dialogs.Count || services.AnimationsRunning || HttpWatch.InFlight > 0 || ThreadPool.PendingWorkItemCount > 0)
                     quiet.Restart();
                 else if (quiet.ElapsedMilliseconds >= quietMs)
                     return;
@@ -102,7 +109,7 @@ namespace WelteNor.Host
         public string Run(string command)
         {
             string error = null;
-            notes.Clear();
+            for (; notesShown > 0; notesShown--) notes.TryDequeue(out _);
             loop.Send(_ =>
             {
                 try { error = Execute(command.Trim()); }
@@ -330,7 +337,7 @@ namespace WelteNor.Host
             var leaf = Leaf;
             var names = Names(leaf);
             var found = Descendants(leaf).OfType<T>()
-                .Where(e => names.TryGetValue(e, out var n) ? n == name : e.StyleId == name || name == "list" && e is ListView)
+                .Where(e => names.TryGetValue(e, out var n) ? n == name : e.StyleId == name || name == "list" && e is ListView || name == "switch" && e is Switch)
                 .OrderByDescending(Visible).FirstOrDefault();
             return found ?? throw new InvalidOperationException($"no {typeof(T).Name.ToLowerInvariant()} named {name} on this page");
         }
@@ -354,7 +361,9 @@ namespace WelteNor.Host
         string Render()
         {
             var screen = new StringBuilder();
-            foreach (var note in notes) screen.AppendLine(note);
+            var shownNotes = notes.ToArray();
+            notesShown = shownNotes.Length;
+            foreach (var note in shownNotes) screen.AppendLine(note);
             var main = Application.Current?.MainPage;
             if (main == null) return screen.Append("(no page)").ToString();
             var chain = Chain(main);

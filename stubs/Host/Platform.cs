@@ -41,6 +41,18 @@ namespace WelteNor.Host
 
         public bool Busy => running || queue.Count > 0;
 
+        int operations;
+
+        /// <summary>The app's async void handlers started on the loop that have not finished yet.</summary>
+        public int Operations => Volatile.Read(ref operations);
+
+        public override void OperationStarted() => Interlocked.Increment(ref operations);
+
+        public override void OperationCompleted() => Interlocked.Decrement(ref operations);
+
+        /// <summary>A new app starts: the old one's handlers wait on dialogs nobody will answer.</summary>
+        public void ForgetOperations() => Interlocked.Exchange(ref operations, 0);
+
         void Run()
         {
             SetSynchronizationContext(this);

@@ -152,7 +152,7 @@ namespace WelteNor.Server
             {
                 if (!store.Items.Any(i => Same(i.No, no))) return Text($"Item {no} does not exist");
                 if (!store.Printers.Any(p => !p.InActive && Same(p.Printer, m.Printer))) return Text($"Printer {m.Printer} does not exist");
-                store.PrintLog.Add(new PrintJob { Kind = "PalletTag", Printer = m.Printer, Subject = no, Username = m.Username });
+                store.Print(new PrintJob { Kind = "PalletTag", Printer = m.Printer, Subject = no, Username = m.Username });
                 return Text(null);
             }));
 
@@ -235,7 +235,7 @@ namespace WelteNor.Server
                 if (parent == null) return Text($"Task {taskID} does not exist");
                 var printer = string.IsNullOrEmpty(m.Printer) ? store.Printers.FirstOrDefault(p => p.Default_Pull_Bulk_Printer)?.Printer : m.Printer;
                 if (!store.Printers.Any(p => !p.InActive && Same(p.Printer, printer))) return Text($"Printer {printer} does not exist");
-                store.PrintLog.Add(new PrintJob { Kind = "TaskSheet", Printer = printer, Subject = parent.TaskID, Username = m.Username });
+                store.Print(new PrintJob { Kind = "TaskSheet", Printer = printer, Subject = parent.TaskID, Username = m.Username });
                 return Text(null);
             }));
             app.MapPost(schedule + "/Task/{taskID}/KitComplete", (string taskID, Movement m) => Locked(store, () =>

@@ -250,6 +250,13 @@ namespace WelteNor.Server
 
         public Bin FindBin(string code) => Bins.FirstOrDefault(b => Same(b.LocationCode, Location) && Same(b.Code, code));
 
+        /// <summary>Logs a print job and writes it on standard output, one line each (the start command shows it).</summary>
+        public void Print(PrintJob job)
+        {
+            PrintLog.Add(job);
+            Console.WriteLine($"(printer {job.Printer} printed the {(job.Kind == "PalletTag" ? "pallet tag of item" : "task sheet of task")} {job.Subject})");
+        }
+
         public decimal QuantityIn(string bin, string itemNo) =>
             Stock.Where(s => Same(s.BinCode, bin) && Same(s.ItemNo, itemNo)).Sum(s => s.Quantity);
 
