@@ -34,6 +34,17 @@ namespace WelteNor.Tests
         }
 
         [Fact]
+        public void ComponentsNoBinHoldsKeepTheOrderListed()
+        {
+            using var s = Open("PO-2002");
+            lock (s.Live) s.Live.Stock.RemoveAll(x => x.ItemNo == "1003-MAG");
+            s.Expect("(max of 1)", "click Pick Orders", "enter scannerEntry A-01-01", "enter scannerEntry ce310a");
+            s.Expect("-- alert \"NO INVENTORY AVAILABLE\"", "answer 1");
+            s.Run("answer OK");
+            Assert.Contains("1. PO-2002 | 2001-KIT | 1", s.WaitFor("=== Pick Production Order ==="));
+        }
+
+        [Fact]
         public void AnOrderAlreadyListedOrUnknownIsNotAdded()
         {
             using var s = Open("PO-2001");

@@ -61,22 +61,28 @@ namespace WelteNor.ViewModels.CablingContentPages
             get => componentToPick;
         }
 
+        /// <summary>Whether the last search found components still to pick that no bin holds.</summary>
+        public bool ComponentsLeftWithoutBin { get; private set; }
+
         /// <summary>
         /// Goes through the listed orders in turn and takes the first component that still needs
-        /// picking from a bin; the orders after it are not asked. False when none is left. Throws
-        /// when a list could not be loaded.
+        /// picking from a bin; the orders after it are not asked. False when none is left in a bin
+        /// (ComponentsLeftWithoutBin tells whether some are left without one). Throws when a list
+        /// could not be loaded.
         /// </summary>
         public async Task<bool> GetNextItemToPickAsync()
         {
             BinValidated = false;
+            ComponentsLeftWithoutBin = false;
             foreach (var prodOrderNo in ProdOrderNos)
             {
                 var request = new ComponentsToPick.Request();
                 var response = await Task.Run(() => request.Send(prodOrderNo));
                 if (response == null || response.StatusCode != System.Net.HttpStatusCode.OK) throw new Exception();
-                ComponentToPick = JsonConvert.DeserializeObject<List<Prod_Order_Component>>(response.Content)
-                    .FirstOrDefault(c => c.Remaining > 0 && !string.IsNullOrEmpty(c.BinCode));
+                var components = JsonConvert.DeserializeObject<List<Prod_Order_Component>>(response.Content);
+                ComponentToPick = components.FirstOrDefault(c => c.Remaining > 0 && !string.IsNullOrEmpty(c.BinCode));
                 if (ComponentToPick != null) return true;
+                ComponentsLeftWithoutBin |= components.Any(c => c.Remaining > 0);
             }
             return false;
         }

@@ -31,8 +31,12 @@ namespace WelteNor.Views.CablingContentPages {
             {
                 if (!await vm.GetNextItemToPickAsync())
                 {
-                    ClearForm = true;
-                    await DisplayAlert("Complete", "There are no more items to pick", "OK");
+                    // Orders whose components no bin holds stay listed, to be picked once stock is there.
+                    ClearForm = !vm.ComponentsLeftWithoutBin;
+                    if (ClearForm)
+                        await DisplayAlert("Complete", "There are no more items to pick", "OK");
+                    else
+                        await DisplayAlert("NO INVENTORY AVAILABLE", "No bin holds the components left to pick", "OK");
                     await Navigation.PopAsync();
 
                     return;
