@@ -74,6 +74,8 @@ namespace WelteNor.Tests
             s.Run("tab TO BIN");
             s.Expect("=== TO B-02-02 ===", "enter binEntry b-02-02");
             Assert.Contains("=== TO B-02-02 ===", s.Run("enter searchEntry"));
+            // The bin search leaves the bin entry empty, not null.
+            Assert.Contains("=== TO B-02-02 ===", s.Run("enter binEntry"));
         }
     }
 }

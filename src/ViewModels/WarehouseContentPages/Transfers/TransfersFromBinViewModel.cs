@@ -98,10 +98,8 @@ namespace WelteNor.ViewModels.WarehouseContentPages.Transfers
         {
             try
             {
-                // Send here runs on the calling thread, unlike the other requests, which use
-                // Task.Run.
                 var req = new Models.Data.API.AlmeviaARS.Endpoints.Transfer.DeleteTransfer.Request(transfer);
-                var response = req.Send();
+                var response = await Task.Run(() => req.Send());
                 await Search();
                 if(response == null || response.StatusCode != HttpStatusCode.OK)
                 {

@@ -64,20 +64,22 @@ namespace WelteNor.Views.WarehouseContentPages.NotInBin
                     // below.
                     var username = ((Response)Application.Current.Properties["loginResponse"]).Username.ToUpper();
 
+                    var now = DateTime.Now;
+
                     if (result == "IN BIN")
                     {
                         task.Deleted = 1;
                         // Stamps use the local device clock: date as yyyyMMdd, time as 24-hour
                         // HH:mm:ss.
-                        task.Deleted_Date = DateTime.Now.ToString("yyyyMMdd");
-                        task.Deleted_Time = DateTime.Now.ToString("HH:mm:ss");
+                        task.Deleted_Date = now.ToString("yyyyMMdd");
+                        task.Deleted_Time = now.ToString("HH:mm:ss");
                         task.Deleted_Username = username;
                     }
                     else if (result == "NOT IN BIN")
                     {
                         task.Ack = 1;
-                        task.Ack_Date = DateTime.Now.ToString("yyyyMMdd");
-                        task.Ack_Time = DateTime.Now.ToString("HH:mm:ss");
+                        task.Ack_Date = now.ToString("yyyyMMdd");
+                        task.Ack_Time = now.ToString("HH:mm:ss");
                         task.Ack_Username = username;
                     }
 

@@ -45,10 +45,10 @@ namespace WelteNor.Models.Data.API.AlmeviaARS.Tables
             LocationCode = locationCode;
             Bin = bin;
             Username = username;
-            // DateTime.Now is read twice, so a call right at midnight can pair one day's date with
-            // the next day's time.
-            Date = DateTime.Now.ToString("yyyyMMdd");
-            Time = DateTime.Now.ToString("HH:mm:ss");
+            // The clock is read once, so the date and the time always name the same moment.
+            DateTime now = DateTime.Now;
+            Date = now.ToString("yyyyMMdd");
+            Time = now.ToString("HH:mm:ss");
             Deleted = 0;
             Deleted_Username = "";
             Deleted_Date = "";
