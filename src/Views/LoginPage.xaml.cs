@@ -52,16 +52,16 @@ namespace WelteNor.Views
 
                 if (status != PermissionStatus.Granted)
                 {
-                    Application.Current.Properties["cameraButtonEnabled"] = false;
+                    Application.Current.Properties[AppConstants.Settings.CameraButtonEnabled] = false;
                 }
                 else
                 {
-                    Application.Current.Properties["cameraButtonEnabled"] = true;
+                    Application.Current.Properties[AppConstants.Settings.CameraButtonEnabled] = true;
                 }
             }
             else
             {
-                Application.Current.Properties["cameraButtonEnabled"] = false;
+                Application.Current.Properties[AppConstants.Settings.CameraButtonEnabled] = false;
             }
             // Runs on every Appearing, so a permission granted later in system settings enables
             // the button the next time the page shows.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using WelteNor.ViewModels.CablingContentPages;
 using WelteNor.ViewModels.ShippingContentPages.PickSalesOrder;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -8,8 +9,8 @@ using Xamarin.Forms.Xaml;
 namespace WelteNor.Views.CablingContentPages {
     
     
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
-    public partial class CablingPickProductionOrderItem : global::Xamarin.Forms.ContentPage {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class CablingPickProductionOrderItem : ContentPage {
         public bool ClearForm { get; set; }
 
         public CablingPickProductionOrderItem(List<string> prodOrderNos)
@@ -149,7 +150,6 @@ namespace WelteNor.Views.CablingContentPages {
             }
         }
 
-        private WelteNor.ViewModels.CablingContentPages.CablingPickProductionOrderItemViewModel vm =
-            new ViewModels.CablingContentPages.CablingPickProductionOrderItemViewModel();
+        private CablingPickProductionOrderItemViewModel vm = new CablingPickProductionOrderItemViewModel();
     }
 }

@@ -3,6 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using WelteNor.Interfaces;
+using WelteNor.Models.Data.API.AlmeviaARS.Tables;
+using WelteNor.Models.Data.API.Navision.SelvaRen.Locations.Bins.Contents;
+using WelteNor.ViewModels.SharedPages.BinContents;
+using WelteNor.ViewModels.WarehouseContentPages.Transfers;
+using WelteNor.Views.SharedPages.BinContents;
+using WelteNor.Views.SharedPages.Items;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -11,17 +17,17 @@ namespace WelteNor.Views.WarehouseContentPages.Transfers
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TransfersFromBinPage : ContentPage
     {
-        global::WelteNor.ViewModels.WarehouseContentPages.Transfers.TransfersFromBinViewModel vm;
+        TransfersFromBinViewModel vm;
 
-        global::WelteNor.Interfaces.ISoftwareKeyboardService _softwarekeyboardservice;
+        ISoftwareKeyboardService _softwarekeyboardservice;
 
         ExtendedEntry _currententry;
 
-        readonly App app = (App)global::Xamarin.Forms.Application.Current;
+        readonly App app = (App)Application.Current;
 
         string Location = "YORK";
 
-        public TransfersFromBinPage(global::WelteNor.ViewModels.WarehouseContentPages.Transfers.TransfersFromBinViewModel _vm)
+        public TransfersFromBinPage(TransfersFromBinViewModel _vm)
         {
             vm = _vm;
             this.BindingContext = vm;
@@ -94,7 +100,7 @@ namespace WelteNor.Views.WarehouseContentPages.Transfers
             FocusTextBox();
         }
 
-        private async void Vm_DeletingTransferFailed( WelteNor.Models.Data.API.AlmeviaARS.Tables.Transfer transfer )
+        private async void Vm_DeletingTransferFailed( Transfer transfer )
         {
             await DisplayAlert("ERROR", "Failed to delete " + transfer.ItemNo + " from the transfer list!", "OK");
         }
@@ -103,7 +109,7 @@ namespace WelteNor.Views.WarehouseContentPages.Transfers
         /// The view model raises this event instead of deleting directly, so that deletion only
         /// happens after the user answers YES here.
         /// </summary>
-        private async void Vm_DeletingTransfer( WelteNor.Models.Data.API.AlmeviaARS.Tables.Transfer transfer )
+        private async void Vm_DeletingTransfer( Transfer transfer )
         {
             bool answer = await DisplayAlert("DELETING", "Are you sure you want to remove " + transfer.ItemNo + " from the transfer list?", "YES", "NO");
 
@@ -116,7 +122,7 @@ namespace WelteNor.Views.WarehouseContentPages.Transfers
         private async Task FindItemAsync( ContentView contentView )
         {
             await Helper.VibrateButtonClick(contentView);
-            await Navigation.PushAsync(new WelteNor.Views.SharedPages.Items.ItemLookupPage());
+            await Navigation.PushAsync(new ItemLookupPage());
         }
 
         private async Task ReceivingAsync( ContentView contentView )
@@ -125,18 +131,18 @@ namespace WelteNor.Views.WarehouseContentPages.Transfers
 
             // The receiving and staging tiles open a fixed bin at the same Location as typed or
             // scanned bins, and feed their selection into the same handler.
-            var bincontentslistviewmodel = new WelteNor.ViewModels.SharedPages.BinContents.BinContentsListViewModel(Location, "RECEIVING");
+            var bincontentslistviewmodel = new BinContentsListViewModel(Location, "RECEIVING");
             bincontentslistviewmodel.ItemSelected += _vm_ItemSelected;
-            await Navigation.PushAsync(new WelteNor.Views.SharedPages.BinContents.BinContentsListPage(bincontentslistviewmodel));
+            await Navigation.PushAsync(new BinContentsListPage(bincontentslistviewmodel));
         }
 
         private async Task FgassmstgAsync( ContentView contentView )
         {
             await Helper.VibrateButtonClick(contentView);
 
-            var bincontentslistviewmodel = new WelteNor.ViewModels.SharedPages.BinContents.BinContentsListViewModel(Location, "FGASSMSTG");
+            var bincontentslistviewmodel = new BinContentsListViewModel(Location, "FGASSMSTG");
             bincontentslistviewmodel.ItemSelected += _vm_ItemSelected;
-            await Navigation.PushAsync(new WelteNor.Views.SharedPages.BinContents.BinContentsListPage(bincontentslistviewmodel));
+            await Navigation.PushAsync(new BinContentsListPage(bincontentslistviewmodel));
         }
 
         /// <summary>
@@ -152,7 +158,7 @@ namespace WelteNor.Views.WarehouseContentPages.Transfers
             vm.CreatingTransferFailed += Vm_CreatingTransferFailed;
         }
 
-        private async void Vm_CreatingTransferFailed( WelteNor.Models.Data.API.AlmeviaARS.Tables.Transfer transfer )
+        private async void Vm_CreatingTransferFailed( Transfer transfer )
         {
             await DisplayAlert("ERROR CREATING TRANSFER", "Failed to create transfer for " + transfer.ItemNo, "OK");
         }
@@ -174,20 +180,20 @@ namespace WelteNor.Views.WarehouseContentPages.Transfers
 
             vm.SearchText = "";
 
-            var bincontentslistviewmodel = new WelteNor.ViewModels.SharedPages.BinContents.BinContentsListViewModel(Location, searchBin);
+            var bincontentslistviewmodel = new BinContentsListViewModel(Location, searchBin);
             bincontentslistviewmodel.ItemSelected += _vm_ItemSelected;
-            await Navigation.PushAsync(new WelteNor.Views.SharedPages.BinContents.BinContentsListPage(bincontentslistviewmodel));
+            await Navigation.PushAsync(new BinContentsListPage(bincontentslistviewmodel));
         }
 
         /// <summary>
         /// Called when a part list comes back from a bin contents page; an empty list does nothing,
         /// a single part asks for a quantity, and several parts are transferred in full.
         /// </summary>
-        private async void _vm_ItemSelected(List<WelteNor.Models.Data.API.Navision.SelvaRen.Locations.Bins.Contents.QtyPart> QtyParts)
+        private async void _vm_ItemSelected(List<QtyPart> QtyParts)
         {
             if (QtyParts.Count == 1)
             {
-                WelteNor.Models.Data.API.Navision.SelvaRen.Locations.Bins.Contents.QtyPart QtyPart = QtyParts.First();
+                QtyPart QtyPart = QtyParts.First();
 
                 bool inputValid = false;
                 decimal QtyToTake = 0;
@@ -287,10 +293,10 @@ namespace WelteNor.Views.WarehouseContentPages.Transfers
                 // they are not trimmed, and SearchText keeps the scanned value.
                 vm.SearchText = vm.SearchText.ToUpper();
 
-                var bincontentslistviewmodel = new WelteNor.ViewModels.SharedPages.BinContents.BinContentsListViewModel(Location, vm.SearchText);
+                var bincontentslistviewmodel = new BinContentsListViewModel(Location, vm.SearchText);
                 bincontentslistviewmodel.ItemSelected += _vm_ItemSelected;
 
-                await Navigation.PushAsync(new WelteNor.Views.SharedPages.BinContents.BinContentsListPage(bincontentslistviewmodel));
+                await Navigation.PushAsync(new BinContentsListPage(bincontentslistviewmodel));
             }
             catch (Exception)
             {
