@@ -137,8 +137,8 @@ namespace WelteNor.ViewModels.WarehouseContentPages.PullBulk
                 FirstBinWithAvailableInventory = DamagedLog.FirstBinWithAvailableInventory,
                 AvailableInFirstBin = DamagedLog.AvailableInFirstBin,
                 ItemNo = DamagedLog.ItemNo,
-                QtyScheduled = (decimal)DamagedLog.Quantity,
-                QtyKitted = (decimal)DamagedLog.Quantity_Replaced,
+                QtyScheduled = DamagedLog.Quantity,
+                QtyKitted = DamagedLog.Quantity_Replaced,
                 InvPostingGroup = ""
             };
         }
